@@ -1,0 +1,33 @@
+using System.Diagnostics;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Content;
+using Microsoft.Xna.Framework.GamerServices;
+using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.Input;
+using Microsoft.Xna.Framework.Media;
+using Debug = System.Diagnostics.Debug;
+
+namespace Paipa
+{
+    /// <summary>
+    /// Mutable integer 3D position; a reference type, so assigning it shares the object instead of
+    /// copying it.
+    /// </summary>
+    public class IntPosition
+    {
+        public int X;
+        public int Y;
+        public int Z;
+
+        public IntPosition()
+        {
+        }
+
+        public IntPosition(int posA, int posB, int posC)
+        {
+            X = posA;
+            Y = posB;
+            Z = posC;
+        }
+    }
+}

@@ -1,0 +1,17 @@
+namespace Paipa
+{
+    static class Program
+    {
+
+        /// <summary>
+        /// The using block disposes the game and its graphics resources when Run returns.
+        /// </summary>
+        static void Main(string[] args)
+        {
+            using (Game1 game = new Game1())
+            {
+                game.Run();
+            }
+        }
+    }
+}
