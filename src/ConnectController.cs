@@ -71,7 +71,7 @@ namespace Paipa
             // Checked every frame, so reconnecting resumes single player without any button press.
             if (InputManager.GamepadConnected)
             {
-                this.StateManager.OverlayState(EStates.ConnectController, EStates.Singleplayer);
+                StateManager.OverlayState(EStates.ConnectController, EStates.Singleplayer);
             }
         }
 
@@ -85,8 +85,8 @@ namespace Paipa
                 AudioManager.PlayCue("menu_back");
                 // Giving up ends the state underneath before switching to the main menu, so that
                 // state is not left half-running.
-                this.StateManager.GetState(FromState).ExitState();
-                this.StateManager.SwitchState(EStates.ConnectController, EStates.MainMenu);
+                StateManager.GetState(FromState).ExitState();
+                StateManager.SwitchState(EStates.ConnectController, EStates.MainMenu);
             }
         }
 

@@ -53,7 +53,7 @@ namespace Paipa
                 AudioManager.PlayCue("menu_back");
 
                 // B resumes by dropping this overlay and going back to single player.
-                this.StateManager.OverlayState(EStates.GameMenu, EStates.Singleplayer);
+                StateManager.OverlayState(EStates.GameMenu, EStates.Singleplayer);
             }
 
             if (InputManager.GetButtonEvent(Game.ControllingPlayer, Buttons.A))
@@ -63,11 +63,11 @@ namespace Paipa
                 switch (items[currentItem].ECommand)
                 {
                     case ECallbackCommand.Options:
-                        this.StateManager.OverlayState(EStates.GameMenu, EStates.OptionsMenu);
+                        StateManager.OverlayState(EStates.GameMenu, EStates.OptionsMenu);
                         break;
 
                     case ECallbackCommand.Help:
-                        this.StateManager.OverlayState(EStates.GameMenu, EStates.HelpMenu);
+                        StateManager.OverlayState(EStates.GameMenu, EStates.HelpMenu);
                         break;
 
                     // Credits is not in this menu; the empty case keeps the command list complete.
@@ -79,7 +79,7 @@ namespace Paipa
                         break;
 
                     case ECallbackCommand.AbandonGame:
-                        this.StateManager.SwitchState(EStates.GameMenu, EStates.GameOver);
+                        StateManager.SwitchState(EStates.GameMenu, EStates.GameOver);
                         break;
                     case ECallbackCommand.UnlockGame:
                         StateManager.Game.ShowMarketplace();

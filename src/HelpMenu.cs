@@ -360,7 +360,7 @@ namespace Paipa
                                 }
                                 else
                                 {
-                                    this.StateManager.SwitchState(EStates.HelpMenu, FromState);
+                                    StateManager.SwitchState(EStates.HelpMenu, FromState);
                                 }
                             }
                             else

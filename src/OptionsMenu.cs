@@ -39,12 +39,12 @@ namespace Paipa
             MenuPosition.X = 550;
             MenuPosition.Y = 300;
 
-            AddItem("Sound Volume", ECallbackCommand.SfxVolume, Color.White, ETextSize.FontSize2);
-            AddItem("Ambient Volume", ECallbackCommand.AmbientVolume, Color.White, ETextSize.FontSize2);
-            AddItem("Show Tutorial", ECallbackCommand.ShowTutorial, Color.White, ETextSize.FontSize2);
-            AddItem("Use Vibration", ECallbackCommand.UseVibration, Color.White, ETextSize.FontSize2);
-            AddItem("Select Storage Device", ECallbackCommand.ChangeStorage, Color.White, ETextSize.FontSize2);
-            AddItem("Change Controller", ECallbackCommand.ChangeController, Color.White, ETextSize.FontSize2);
+            AddItem("Sound Volume", ECallbackCommand.SfxVolume, Color.White, ETextSize.FontSize2, Align.Left, Align.Middle);
+            AddItem("Ambient Volume", ECallbackCommand.AmbientVolume, Color.White, ETextSize.FontSize2, Align.Left, Align.Middle);
+            AddItem("Show Tutorial", ECallbackCommand.ShowTutorial, Color.White, ETextSize.FontSize2, Align.Left, Align.Middle);
+            AddItem("Use Vibration", ECallbackCommand.UseVibration, Color.White, ETextSize.FontSize2, Align.Left, Align.Middle);
+            AddItem("Select Storage Device", ECallbackCommand.ChangeStorage, Color.White, ETextSize.FontSize2, Align.Left, Align.Middle);
+            AddItem("Change Controller", ECallbackCommand.ChangeController, Color.White, ETextSize.FontSize2, Align.Left, Align.Middle);
 
             ShowAbortButton = true;
             PopupType = EPopupType.Big;
@@ -263,7 +263,7 @@ namespace Paipa
 
         public override void Draw2D( GameTime gameTime )
         {
-            TextManager.DrawText(ScoreDisplay.ScreenCenter.X, 100, ColorManager.PrimaryColor.Bright, "Options", ETextSize.FontSize4);
+            TextManager.DrawText(ScoreDisplay.ScreenCenter.X, 100, ColorManager.PrimaryColor.Bright, "Options", ETextSize.FontSize4, 1.0f, Align.Center, Align.Middle);
 
             Game.sprite.Draw( Renderer.BigPopup, options_pos - 0.5f * new Vector2( optionsRect.Width, optionsRect.Height ), optionsRect, Color.White );
             

@@ -368,7 +368,7 @@ namespace Paipa
                 sparksEmitter.Interval -= (float)gameTime.ElapsedGameTime.TotalSeconds;
 
                 // Sparks are driven by an applied tool, not by the connection to the source.
-                if (tool.currentTool != EHandTools.None && sparksEmitter.Interval <= 0)
+                if (tool.currentTool != ETools.None && sparksEmitter.Interval <= 0)
                 {
                     Spark(gameTime);
                 }
@@ -407,7 +407,7 @@ namespace Paipa
         public void RotateLeft()
         {
             // While a tool is applied the piece is locked and only the refusal sound plays.
-            if (tool.currentTool != EHandTools.None)
+            if (tool.currentTool != ETools.None)
             {
                 AudioManager.PlayCue("piece_locked");
             }
@@ -428,7 +428,7 @@ namespace Paipa
 
         public void RotateRight()
         {
-			if (tool.currentTool != EHandTools.None)
+			if (tool.currentTool != ETools.None)
 			{
                 AudioManager.PlayCue("piece_locked");
 			}

@@ -6,7 +6,6 @@ using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
-using Microsoft.Xna.Framework.Media;
 using Microsoft.Xna.Framework.Storage;
 
 using System.Diagnostics;
@@ -122,10 +121,9 @@ namespace Paipa
             {
                 // A finished game is submitted once and remembered by name, points and time so its
                 // row can be found and highlighted.
-                HighscoreComponent.Global.SetNewScore(Game.ControllingPlayer, LevelManager.FinalPoints[0], "");
+                When = HighscoreComponent.Global.SetNewScore(Game.ControllingPlayer, LevelManager.FinalPoints[0], "").When;
                 NewEntryName = HighscoreComponent.NameFromPlayer(Game.ControllingPlayer);
                 NewEntryPoints = LevelManager.FinalPoints[0];
-                When = DateTime.Now;
                 LevelManager.Reset(0);
                 LevelManager.GameFinished = false;
             }
