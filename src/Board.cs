@@ -546,6 +546,10 @@ namespace Paipa
                 }
                 piecesToMove.Clear();
 
+                //compute on how many pieces a bonus was used
+                //and apply the bonus
+                LevelManager.ComputeScore(RemoveRow);
+
                 // Removed pieces are not destroyed. They are re-rolled and placed above the
                 // column's remaining pieces: the original Y plus the number of surviving pieces
                 // that were above it. This keeps every grid cell occupied.
@@ -556,10 +560,6 @@ namespace Paipa
                     // them.
                     InitPiece(p2, p2.rasterPosition.X, p2.rasterPosition.Y + p2.iPiecesAboveThis);
                 }
-
-                //compute on how many pieces a bonus was used
-                //and apply the bonus
-                LevelManager.ComputeScore(RemoveRow);
 
                 RemoveRow.Clear();
 
@@ -580,7 +580,8 @@ namespace Paipa
             if (RemoveRow.Count == 0 && AllFinishedMoving == true)
             {
                 FindCompleteRows();
-                FindLoops();
+                if (RemoveRow.Count == 0)
+                    FindLoops();
             }
 
             RemoveRowGlowTimer.Update(gameTime);
@@ -747,7 +748,7 @@ namespace Paipa
                                 ScoreDisplay.RecursiveAnomaly();
                                 RemoveRowFromBoard(foundPipes);
                                 Tutorial.FirstRecursiveAnomaly = true;
-                                break;
+                                return;
                             }
                         }
                     }
@@ -830,7 +831,7 @@ namespace Paipa
                                 }
 
                                 RemoveRowFromBoard(rows[row]);
-                                break;
+                                return;
                             }
                         }
                     }

@@ -41,15 +41,12 @@ namespace GameTests
             {
                 ExceptionDispatchInfo.Capture(e.InnerException).Throw();
             }
-            finally
-            {
-                context.Unload();
-            }
         }
 
         sealed class FreshContext : AssemblyLoadContext
         {
-            public FreshContext() : base(true) { }
+            // Not collectible: XmlSerializer's generated code may not reference a collectible one.
+            public FreshContext() : base(false) { }
 
             protected override Assembly Load(AssemblyName name)
             {
