@@ -178,6 +178,7 @@ namespace Paipa
         private void GetHighscores()
         {
             ScoresCount = HighscoreComponent.Global.GetHighscores(Scores);
+            AddFakeScores();
             for (int i = 0; i < ScoresCount; i++)
             {
                 // Scrolls so the player's new entry is on screen, clamped so the last page stays
@@ -194,8 +195,6 @@ namespace Paipa
                     }
                 }
             }
-
-            AddFakeScores();            
         }
 
         public void AddFakeScores()
