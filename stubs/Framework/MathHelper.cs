@@ -10,8 +10,6 @@ namespace Microsoft.Xna.Framework
         public const float PiOver4 = (float)(Math.PI / 4);
         public const float TwoPi = (float)(Math.PI * 2);
 
-        public static float Lerp(float value1, float value2, float amount) { return value1 + (value2 - value1) * amount; }
         public static float Clamp(float value, float min, float max) { return value > max ? max : (value < min ? min : value); }
-        public static float ToRadians(float degrees) { return degrees * (Pi / 180f); }
     }
 }

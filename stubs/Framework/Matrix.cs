@@ -38,10 +38,8 @@ namespace Microsoft.Xna.Framework
 
         public static Matrix CreateFromYawPitchRoll(float yaw, float pitch, float roll) { return From(Matrix4x4.CreateFromYawPitchRoll(yaw, pitch, roll)); }
         public static Matrix CreateScale(float scale) { return From(Matrix4x4.CreateScale(scale)); }
-        public static Matrix CreateScale(Vector3 scales) { return From(Matrix4x4.CreateScale(N(scales))); }
         public static Matrix CreateTranslation(float x, float y, float z) { return From(Matrix4x4.CreateTranslation(x, y, z)); }
         public static Matrix CreateTranslation(Vector3 position) { return From(Matrix4x4.CreateTranslation(N(position))); }
-        public static Matrix CreateRotationZ(float radians) { return From(Matrix4x4.CreateRotationZ(radians)); }
         public static Matrix CreateLookAt(Vector3 cameraPosition, Vector3 cameraTarget, Vector3 cameraUpVector)
         {
             return From(Matrix4x4.CreateLookAt(N(cameraPosition), N(cameraTarget), N(cameraUpVector)));
@@ -49,10 +47,6 @@ namespace Microsoft.Xna.Framework
         public static Matrix CreatePerspectiveFieldOfView(float fieldOfView, float aspectRatio, float nearPlaneDistance, float farPlaneDistance)
         {
             return From(Matrix4x4.CreatePerspectiveFieldOfView(fieldOfView, aspectRatio, nearPlaneDistance, farPlaneDistance));
-        }
-        public static Matrix CreateOrthographicOffCenter(float left, float right, float bottom, float top, float zNearPlane, float zFarPlane)
-        {
-            return From(Matrix4x4.CreateOrthographicOffCenter(left, right, bottom, top, zNearPlane, zFarPlane));
         }
 
         /// <summary>A singular matrix gives the zero matrix; never throws.</summary>

@@ -11,7 +11,6 @@ namespace Microsoft.Xna.Framework
         public Vector2(float x, float y) { X = x; Y = y; }
 
         public static Vector2 Zero { get { return new Vector2(0, 0); } }
-        public static Vector2 One { get { return new Vector2(1, 1); } }
 
         public float Length() { return (float)Math.Sqrt(X * X + Y * Y); }
 

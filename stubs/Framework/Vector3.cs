@@ -15,9 +15,6 @@ namespace Microsoft.Xna.Framework
         public static Vector3 Zero { get { return new Vector3(0f); } }
         public static Vector3 One { get { return new Vector3(1f); } }
         public static Vector3 Up { get { return new Vector3(0, 1, 0); } }
-        public static Vector3 UnitX { get { return new Vector3(1, 0, 0); } }
-        public static Vector3 UnitY { get { return new Vector3(0, 1, 0); } }
-        public static Vector3 UnitZ { get { return new Vector3(0, 0, 1); } }
 
         public float Length() { return (float)Math.Sqrt(X * X + Y * Y + Z * Z); }
 
@@ -29,7 +26,6 @@ namespace Microsoft.Xna.Framework
 
         public static float Distance(Vector3 a, Vector3 b) { return (a - b).Length(); }
 
-        public static Vector3 Lerp(Vector3 a, Vector3 b, float amount) { return a + (b - a) * amount; }
 
         public static Vector3 Transform(Vector3 position, Matrix matrix)
         {

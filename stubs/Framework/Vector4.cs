@@ -11,7 +11,6 @@ namespace Microsoft.Xna.Framework
         public float W;
 
         public Vector4(float x, float y, float z, float w) { X = x; Y = y; Z = z; W = w; }
-        public Vector4(Vector3 value, float w) { X = value.X; Y = value.Y; Z = value.Z; W = w; }
 
         public static Vector4 Transform(Vector4 v, Matrix m)
         {

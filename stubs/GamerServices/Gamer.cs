@@ -74,8 +74,6 @@ namespace Microsoft.Xna.Framework.GamerServices
             }
         }
 
-        public int Count { get { return Gamers.Count; } }
-
         /// <summary>The gamer signed in on that index, or null when nobody is.</summary>
         public SignedInGamer this[PlayerIndex index]
         {

@@ -42,7 +42,6 @@ namespace Microsoft.Xna.Framework.Graphics
         public void Clear(ClearOptions options, Vector4 color, float depth, int stencil) { }
 
         public void DrawIndexedPrimitives(PrimitiveType primitiveType, int baseVertex, int minVertexIndex, int numVertices, int startIndex, int primitiveCount) { }
-        public void DrawPrimitives(PrimitiveType primitiveType, int startVertex, int primitiveCount) { }
         public void DrawUserPrimitives<T>(PrimitiveType primitiveType, T[] vertexData, int vertexOffset, int primitiveCount) where T : struct { }
     }
 
