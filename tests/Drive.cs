@@ -53,15 +53,8 @@ namespace GameTests
         /// </summary>
         public static Board LayQuietBoard(GameRun run)
         {
-            Board board = Board();
-            foreach (Piece p in board.pipes)
-            {
-                bool flat = p.rasterPosition.Y == 0 && p.rasterPosition.X > 0;
-                p.PipeType = EPipeType.Pipe;
-                p.EndPositions = run.Game.PipeModel.endPositions;
-                p.Rotation.Z = p.startRotation.Z = p.targetRotation.Z = flat ? 0f : MathHelper.PiOver2;
-            }
-            return board;
+            RulesPlay.Lay(run, Board(), "|------");
+            return Board();
         }
 
         /// <summary>On the quiet board, joins the bottom row with A on piece (0,0) and waits until it is scored.</summary>

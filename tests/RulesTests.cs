@@ -248,10 +248,6 @@ namespace GameTests
 
     static class RulesPlay
     {
-        /// <summary>
-        /// XmlSerializer cannot emit code for List&lt;T&gt; of a type in Fresh's collectible context
-        /// (NotSupportedException), so serialise by reflection as it would in a plain process.
-        /// </summary>
         /// <summary>From the main menu into play with a seeded board, as the menu's Play does.</summary>
         public static Board Start(GameRun run, bool purchased = false)
         {
@@ -262,7 +258,7 @@ namespace GameTests
             StateManager.SwitchState(EStates.MainMenu, EStates.Singleplayer);
             GameState play = StateManager.GetState(EStates.Singleplayer);
             run.Until(() => run.State == EStates.Singleplayer && !play.Paused && play.InputStatus == EGameStateInputStatus.Active);
-            return ((List<Board>)play.GetType().GetField("Boards").GetValue(play))[0];
+            return Drive.Board();
         }
 
         /// <summary>
