@@ -157,11 +157,11 @@ namespace Paipa
             //load select glow
             SelectGlow = new GameObject();
             SelectGlow.Model = Game.Content.Load<Model>("Models\\selectglow" + 0);
-            SelectBox.Position = BoardPosition;
-            SelectBox.Rotation = Vector3.Zero;
-            SelectBox.Scale = BoardPieceScale;
-            SelectBox.SphereColor = Color.White;
-            SelectBox.SetWorldMatrix();
+            SelectGlow.Position = BoardPosition;
+            SelectGlow.Rotation = Vector3.Zero;
+            SelectGlow.Scale = BoardPieceScale;
+            SelectGlow.SphereColor = Color.White;
+            SelectGlow.SetWorldMatrix();
             SelectBox.Visible = false;
         }
 

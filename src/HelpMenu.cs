@@ -269,14 +269,14 @@ namespace Paipa
             {
                 // Turn elapsed seconds into a share of the animation; at 60 fps each frame removes
                 // about 0.111, so one pass lasts about 9 frames.
-                ScaleAnimationTime -= (float)gameTime.ElapsedGameTime.TotalSeconds / ScaleAnimationTotalTime;
+                ScaleAnimationTime = Math.Max(0f, ScaleAnimationTime - (float)gameTime.ElapsedGameTime.TotalSeconds / ScaleAnimationTotalTime);
                 if (Closing)
                     Scale = ScaleAnimationTime;
                 else
                     Scale = 1f - ScaleAnimationTime;
 
-                // Alpha follows Scale, so the popup fades as it shrinks. Scale can overshoot past
-                // 0 or 1 on the last frame, and the byte cast then takes that value as it stands.
+                // Alpha follows Scale, so the popup fades as it shrinks. ScaleAnimationTime stops at
+                // 0, so the last frame ends on a Scale of exactly 0 or 1.
                 InstructionsBgColor.A = InstructionsColor.A = (byte)(255 * Scale);
 
                 IntPosition ppos = new Paipa.IntPosition();

@@ -147,9 +147,7 @@ namespace Paipa
 
         public void InitParticleEmitter(ParticleEmitter emitter)
         {
-            // Position is transformed by World, which already contains the translation, so the
-            // offset is applied twice.
-            emitter.position = Vector3.Transform(Position, World);
+            emitter.position = Vector3.Transform(Vector3.Zero, World);
         }
 
         public void Spark(GameTime gameTime)

@@ -350,9 +350,9 @@ namespace Paipa
                             case ETools.Hammer:
                                 EDirection digital_dir4 = InputManager.GetRightStickDirection(pindex);
 
-                                // Counts one strike for each frame where the stick stays neutral;
-                                // three such frames unlock the piece.
-                                if (p.tool.prev_dir == EDirection.None && digital_dir4 == EDirection.None) {
+                                // Counts one strike each time the stick leaves neutral; three
+                                // strikes unlock the piece.
+                                if (p.tool.prev_dir == EDirection.None && digital_dir4 != EDirection.None) {
                                     p.tool.Hammer++;
                                     p.tool.Alpha = 1.0f - p.tool.Hammer / 3.0f;
                                     p.tool.validTimer.RestartTimer();

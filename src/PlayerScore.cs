@@ -37,9 +37,8 @@ namespace Paipa
         {
             if (TargetNumber > Number)
             {
-                // Steps of 100 can pass the target, e.g. 0 towards 250 goes 100, 200, 300; the
-                // next update then sets it back to 250.
-                Number = Number + 100;
+                // Steps of 100 stop at the target, e.g. 0 towards 250 goes 100, 200, 250.
+                Number = Math.Min(Number + 100, TargetNumber);
 
                 if (sfxName != null)
                 {

@@ -93,17 +93,24 @@ namespace Paipa
             string filename = Path.Combine(container.Path, "settings.sav");
             // FileMode.Create truncates any existing file, so a failed write can leave an empty or
             // partial settings file.
-            FileStream file = File.Open(filename, FileMode.Create);
-            XmlSerializer serializer = new XmlSerializer(typeof(SettingsData));
-            SettingsData data = new SettingsData();
-            data.SfxVolume = AudioManager.SfxVolume;
-            data.AmbientVolume = AudioManager.AmbientVolume;
-            data.ShowTutorial = Tutorial.ShowTutorial;
-            data.UseVibration = InputManager.UseVibration;
+            FileStream file = null;
+            try {
+                file = File.Open(filename, FileMode.Create);
+                XmlSerializer serializer = new XmlSerializer(typeof(SettingsData));
+                SettingsData data = new SettingsData();
+                data.SfxVolume = AudioManager.SfxVolume;
+                data.AmbientVolume = AudioManager.AmbientVolume;
+                data.ShowTutorial = Tutorial.ShowTutorial;
+                data.UseVibration = InputManager.UseVibration;
 
-            serializer.Serialize(file, data);
-            file.Close();
-            container.Dispose();
+                serializer.Serialize(file, data);
+            } catch (Exception e) {
+                System.Diagnostics.Trace.WriteLine(
+                            String.Format("{0}", e.Message));
+            } finally {
+                if (file != null) file.Close();
+                container.Dispose();
+            }
 
             // OperationPending is only cleared here, never set in this class.
             OperationPending = false;
@@ -113,22 +120,29 @@ namespace Paipa
         {
             StorageContainer container = StorageDevice.OpenContainer("PaipaStorage");
             string filename = Path.Combine(container.Path, "settings.sav");
-            // With no settings file, current values stay as they are and OperationPending is left
-            // unchanged.
-            if (File.Exists(filename)) {
-                FileStream file = File.Open(filename, FileMode.Open);
-                XmlSerializer serializer = new XmlSerializer(typeof(SettingsData));
-                SettingsData data = (SettingsData)serializer.Deserialize(file);
-                file.Close();
-                // Volumes go through the setters rather than the fields the save reads, so any
-                // side effects of setting a volume apply on load.
-                AudioManager.SetAmbientVolume(data.AmbientVolume);
-                AudioManager.SetSfxVolume(data.SfxVolume);
-                Tutorial.ShowTutorial = data.ShowTutorial;
-                InputManager.UseVibration = data.UseVibration;
-                OperationPending = false;
+            // With no settings file, or one that can't be read, current values stay as they are
+            // and OperationPending is left unchanged.
+            FileStream file = null;
+            try {
+                if (File.Exists(filename)) {
+                    file = File.Open(filename, FileMode.Open);
+                    XmlSerializer serializer = new XmlSerializer(typeof(SettingsData));
+                    SettingsData data = (SettingsData)serializer.Deserialize(file);
+                    // Volumes go through the setters rather than the fields the save reads, so any
+                    // side effects of setting a volume apply on load.
+                    AudioManager.SetAmbientVolume(data.AmbientVolume);
+                    AudioManager.SetSfxVolume(data.SfxVolume);
+                    Tutorial.ShowTutorial = data.ShowTutorial;
+                    InputManager.UseVibration = data.UseVibration;
+                    OperationPending = false;
+                }
+            } catch (Exception e) {
+                System.Diagnostics.Trace.WriteLine(
+                            String.Format("{0}", e.Message));
+            } finally {
+                if (file != null) file.Close();
+                container.Dispose();
             }
-            container.Dispose();
         }
 
         public static void StorageDevice_Changed(object sender, EventArgs e)

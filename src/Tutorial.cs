@@ -12,8 +12,8 @@ namespace Paipa {
         public static int HUD_DESCRIPTION = 1;
         public static int STORY_AND_MOTIVATION = 2;
         /// <summary>
-        /// Page 0 has no trigger in Update and CurrentPage starts at 1, so it is only reachable if
-        /// set elsewhere.
+        /// Page 0 has no trigger in Update, so Restart sets CurrentPage to it and any trigger then
+        /// counts as a change of page.
         /// </summary>
         public static int CONTROLLER_BELEGUNG = 0;
         public static int SELECTOR_MOVING_AND_ROTATING = 3;
@@ -68,7 +68,7 @@ namespace Paipa {
             for (int i = 0; i < HelpPages.Length; i++) {
                 HelpPages[i] = false;
             }
-            CurrentPage = 1;
+            CurrentPage = CONTROLLER_BELEGUNG;
             GameStarted = false;
             SelectorMovements = 0;
             PieceRotations = 0;

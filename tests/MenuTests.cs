@@ -98,7 +98,21 @@ namespace GameTests
                 Assert.False(Tutorial.ShowTutorial);
                 Assert.False(InputManager.UseVibration);
             }
-            Directory.Delete(Path.Combine(Path.GetTempPath(), OptionsHome), true);
+            });
+
+            // A settings file cut short is passed over: the game starts with its defaults.
+            GameRun.Fresh(() => {
+            string home = Path.Combine(Path.GetTempPath(), OptionsHome);
+            string settings = Directory.GetFiles(home, "settings.sav", SearchOption.AllDirectories)[0];
+            string text = File.ReadAllText(settings);
+            File.WriteAllText(settings, text.Substring(0, text.Length / 2));
+            using (GameRun run = new GameRun(home))
+            {
+                run.ToMainMenu().Do("wait 0.5");
+                Assert.Equal(50, (int)Drive.Audio("SfxVolume"));
+                Assert.True(Tutorial.ShowTutorial);
+            }
+            Directory.Delete(home, true);
             });
         }
 
@@ -117,6 +131,8 @@ namespace GameTests
                 Assert.Contains("<< 1 / 13 >>", Drive.LastScreen(run));
                 run.Do("DPadRight", "wait 0.5");
                 Assert.Contains("<< 2 / 13 >>", Drive.LastScreen(run));
+                // The opening animation ends on the page's full size.
+                Assert.Equal(1f, (float)Drive.Field(EStates.HelpMenu, "Scale"));
                 run.Do("B").Reach(EStates.MainMenu);
 
                 // The first game starts on the story page, and the tutorial opens its next page over the game.
@@ -130,6 +146,28 @@ namespace GameTests
                 Assert.True(StateManager.GetState(EStates.Singleplayer).Paused);
                 run.Do("wait 0.3", "B").Reach(EStates.Singleplayer);
                 Assert.False(StateManager.GetState(EStates.Singleplayer).Paused);
+            }
+            });
+        }
+
+        [Fact]
+        public void TutorialTurnedOnDuringPlayOpensTheHudPageOnceThereArePoints()
+        {
+            GameRun.Fresh(() => {
+            using (GameRun run = new GameRun())
+            {
+                // As after a first game, the tutorial is off.
+                Tutorial.ShowTutorial = false;
+                Drive.StartGame(run);
+                Drive.ScoreBottomRow(run);
+                // Pause menu, Options (two below "Buy The Game"), then "Show Tutorial".
+                run.Do("Start", "wait 0.3", "DPadDown", "wait 0.3", "DPadDown", "wait 0.3", "A").Reach(EStates.OptionsMenu);
+                run.Do("DPadDown", "wait 0.3", "DPadDown", "wait 0.3", "A", "wait 0.1");
+                Assert.True(Tutorial.ShowTutorial);
+                run.Do("B").Reach(EStates.GameMenu);
+                run.Do("B");
+                run.Until(() => run.State == EStates.HelpMenu, 5);
+                Assert.Equal(Tutorial.HUD_DESCRIPTION, (int)Drive.Field(EStates.HelpMenu, "currentScreen"));
             }
             });
         }

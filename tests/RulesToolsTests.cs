@@ -44,7 +44,7 @@ namespace GameTests
         }
 
         [Fact]
-        public void HammerStrikesOnNeutralFramesOnly()
+        public void HammerStrikesEachTimeTheStickLeavesNeutral()
         {
             GameRun.Fresh(() => {
             using (GameRun run = new GameRun())
@@ -52,14 +52,16 @@ namespace GameTests
                 Board b = RulesPlay.Start(run, true);
                 Piece p = RulesPlay.Lay(run, b)[0, 0];
                 p.tool.currentTool = ETools.Hammer;
-                run.Do("RightThumbstickUp 0.5");
+                // A stick left alone strikes nothing, and one held pushed strikes once.
+                run.Do("wait 0.5");
                 Assert.Equal(0, p.tool.Hammer);
-                // The first neutral frame after a push is no strike; the next three are.
-                run.Frames(3);
+                run.Do("RightThumbstickUp 0.5");
+                Assert.Equal(1, p.tool.Hammer);
+                run.Do("wait 0.1", "RightThumbstickDown 0.1", "wait 0.1");
                 Assert.Equal(ETools.Hammer, p.tool.currentTool);
                 Assert.Equal(2, p.tool.Hammer);
                 Assert.Equal(1f / 3f, p.tool.Alpha, 3);
-                run.Frames(1);
+                run.Do("RightThumbstickLeft");
                 Assert.Equal(ETools.None, p.tool.currentTool);
                 Assert.Contains("cue tool_hammer", run.Output);
                 Assert.Equal(60u, LevelManager.PlayerData.TotalPoints);
