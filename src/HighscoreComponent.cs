@@ -120,8 +120,17 @@ namespace Paipa
                     // before its save has run is kept, and one already here is not doubled.
                     if (File.Exists(filename))
                     {
+                        // A file that can't be read is passed over, and the next save writes it anew.
+                        List<Highscore> saved = new List<Highscore>();
                         FileStream file = File.Open(filename, FileMode.Open);
-                        List<Highscore> saved = (List<Highscore>)serializer.Deserialize(file);
+                        try
+                        {
+                            saved = (List<Highscore>)serializer.Deserialize(file);
+                        }
+                        catch (InvalidOperationException e)
+                        {
+                            System.Diagnostics.Trace.WriteLine(e.Message);
+                        }
                         file.Close();
                         foreach (Highscore h in saved)
                         {
