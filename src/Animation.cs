@@ -138,7 +138,7 @@ namespace Paipa
                 {
                     // Alpha is put back to full before stopping, so the next Play starts from a
                     // visible colour until its fade-in lowers it.
-                    Color.A = (byte)255;
+                    Color.A = 255;
                     Stop();
                 }
             }

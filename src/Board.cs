@@ -297,10 +297,10 @@ namespace Paipa
             level = Math.Max(level, 0);
 
             //the number of actions until the next tool appears
-            float temp = (12 + 8 * Math.Min(((float)level / (float)20), 1));
+            float temp = (12 + 8 * Math.Min(((float)level / 20), 1));
             temp /= 4.0f;
             temp = 100.0f / temp;
-            int actionNumber = (int)(Math.Abs(Rand.Next()%(int)temp));
+            int actionNumber = Math.Abs(Rand.Next()%(int)temp);
 
             //cheaty rand
             switch (actionNumber)

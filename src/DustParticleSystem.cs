@@ -30,11 +30,11 @@ namespace Paipa
             // Spread over a piece's cell of 13.5 units.
             settings.PositionBox = new Vector3(13.5f, 13.5f, 0);
 
-            settings.MinStartColor = new Color((byte)150, (byte)140, (byte)120, (byte)120);
-            settings.MaxStartColor = new Color((byte)200, (byte)190, (byte)170, (byte)160);
+            settings.MinStartColor = new Color(150, 140, 120, 120);
+            settings.MaxStartColor = new Color(200, 190, 170, 160);
 
-            settings.MinEndColor = new Color((byte)150, (byte)140, (byte)120, (byte)0);
-            settings.MaxEndColor = new Color((byte)200, (byte)190, (byte)170, (byte)0);
+            settings.MinEndColor = new Color(150, 140, 120, 0);
+            settings.MaxEndColor = new Color(200, 190, 170, 0);
 
             settings.Gravity = new Vector3(0, -5, 0);
 

@@ -108,7 +108,7 @@ namespace Paipa {
 
         public override void Draw2D(GameTime gameTime) {
 
-            TextManager.DrawText((int)ScoreDisplay.ScreenCenter.X, 100, ColorManager.PrimaryColor.Bright, "Buy the game", ETextSize.FontSize4, 1.0f, Align.Center, Align.Middle);
+            TextManager.DrawText(ScoreDisplay.ScreenCenter.X, 100, ColorManager.PrimaryColor.Bright, "Buy the game", ETextSize.FontSize4, 1.0f, Align.Center, Align.Middle);
 
             
             

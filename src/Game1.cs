@@ -663,7 +663,7 @@ namespace Paipa
             float? intersectionResult = r.Intersects(p);
             if (intersectionResult.HasValue)
             {
-                return retVal = sourceInPx + direction * (float)intersectionResult.Value;
+                return retVal = sourceInPx + direction * intersectionResult.Value;
             }
 
             // A miss returns Vector3.Zero, which callers cannot tell apart from a real hit at the

@@ -91,12 +91,12 @@ namespace Paipa
 
             if (bForward)
             {
-                Time = (float)Math.Min(2.0f, Time + alpha);
+                Time = Math.Min(2.0f, Time + alpha);
             }
 
             if (!bForward)
             {
-                Time = (float)Math.Max(0, Time - alpha);
+                Time = Math.Max(0, Time - alpha);
             }
         }
 

@@ -101,7 +101,7 @@ namespace Paipa
 
             CountdownElements.Scale = 0f;
 
-            CountdownElements.Color.A = (byte)255;
+            CountdownElements.Color.A = 255;
 
             CountdownElements.DisplayText = _string;
 

@@ -57,7 +57,7 @@ namespace Paipa {
         /// the first scored row at pressure 0 always levels up.
         /// </summary>
         private static int GetRequiredPoints(int level) {
-            return 10000 * (int)Math.Ceiling((float)level / 3f);
+            return 10000 * (int)Math.Ceiling(level / 3f);
         }
 
         private static void ComputeMultiplier(int rowCount) {

@@ -267,7 +267,7 @@ namespace Paipa
 
             Game.sprite.Draw( Renderer.BigPopup, options_pos - 0.5f * new Vector2( optionsRect.Width, optionsRect.Height ), optionsRect, Color.White );
             
-            float percent = ((float)sfxVolume / 100.0f);
+            float percent = (sfxVolume / 100.0f);
             SoundBarPosition.X = MenuPosition.X - 300;
             // Bar width scales with volume; at 50 and a 200 pixel texture, a 100 pixel slice is
             // drawn.
@@ -281,7 +281,7 @@ namespace Paipa
             // The background bar is drawn after the fill, so it layers on top of it.
             Game.sprite.Draw( bg_bar, SoundBarPositionBkg, sRect, ColorManager.PrimaryColor.Dark );
 
-            percent = ((float)ambientVolume / 100.0f);
+            percent = (ambientVolume / 100.0f);
             AmbientBarPosition.X = MenuPosition.X - 300;
             width = (int)( bar.Width * percent );
             dest = new Rectangle((int)AmbientBarPosition.X, (int)AmbientBarPosition.Y, width, bar.Height);

@@ -183,7 +183,7 @@ namespace Paipa
         /// </summary>
         public void UnlockPiece(int whichBox, int idx) {
             PlayerIndex pindex = Game.ControllingPlayer;
-            Piece p = (Piece)Boards[idx].GetCurrentPiece(whichBox);
+            Piece p = Boards[idx].GetCurrentPiece(whichBox);
             if (p != null) {
                 // Only one tool animation is shown at a time. The previous one is hidden before
                 // another is played.

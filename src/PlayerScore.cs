@@ -107,7 +107,7 @@ namespace Paipa
             ScaleTime = 1;
             FadeTime = 0;
             Scale = 0;
-            Color.A = (byte)255;
+            Color.A = 255;
             DisplayText = strText;
             Visible = true;
         }

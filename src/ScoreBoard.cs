@@ -311,7 +311,7 @@ namespace Paipa
                 pos = new Vector2(Game.graphics.PreferredBackBufferWidth / 2f, Game.graphics.PreferredBackBufferHeight / 2f + 50f);
                 rect = new Rectangle(0, 0, Renderer.BigPopup.Width, Renderer.BigPopup.Height);
                 Game.sprite.Draw(Renderer.BigPopup, pos - 0.5f * new Vector2(Renderer.BigPopup.Width, Renderer.BigPopup.Height), rect, Color.White);
-                TextManager.DrawText(pos.X - 0.5f * Renderer.BigPopup.Width + 20, (float)(ScoreDisplay.ScreenCenter.Y + 50), ColorManager.PrimaryColor.Bright, "This is a peer-to-peer scoreboard.\n\n\nIf you have an XBox Live Gold Account\nit will search for other people playing\nPaipa and exchange highscore data with\nthem.", ETextSize.FontSize2, 1.0f, Align.Left, Align.Middle);
+                TextManager.DrawText(pos.X - 0.5f * Renderer.BigPopup.Width + 20, ScoreDisplay.ScreenCenter.Y + 50, ColorManager.PrimaryColor.Bright, "This is a peer-to-peer scoreboard.\n\n\nIf you have an XBox Live Gold Account\nit will search for other people playing\nPaipa and exchange highscore data with\nthem.", ETextSize.FontSize2, 1.0f, Align.Left, Align.Middle);
                 Game.sprite.Draw(Renderer.AButton, ContinueButtonRect, Color.White);
                 TextManager.DrawText(ContinueButtonRect.X, ContinueButtonRect.Y + ContinueButtonRect.Height / 2, Color.Green, "Continue", ETextSize.FontSize1, 1f, Align.Right, Align.Middle);
             }
@@ -362,7 +362,7 @@ namespace Paipa
                     // 9 it sits at the bottom. The zero check avoids dividing by zero when the
                     // list exactly fills one page.
                     float percY = ScoresCount - iItemsPerPage;
-                    percY = (percY == 0f) ? 0f : (float)iListOffset / (float)percY;
+                    percY = (percY == 0f) ? 0f : iListOffset / percY;
                     Rectangle scrollitem = new Rectangle(center_x + 850 + padding, (int)(center_y + percY * (j * iItemHeight - 40)), 20, 40);
                     Color col3 = col;
                     col3.A = 150;

@@ -463,7 +463,7 @@ namespace Paipa
 
                 if (PlayerScore.ComboElement.Visible)
                 {
-                    TextManager.DrawText((float)ScreenCenter.X, (float)ScreenCenter.Y * 0.75f, PlayerScore.ComboElement.Color, PlayerScore.ComboElement.DisplayText, ETextSize.FontSize4, PlayerScore.ComboElement.Scale * 1.5f, Align.Center, Align.Bottom);
+                    TextManager.DrawText(ScreenCenter.X, ScreenCenter.Y * 0.75f, PlayerScore.ComboElement.Color, PlayerScore.ComboElement.DisplayText, ETextSize.FontSize4, PlayerScore.ComboElement.Scale * 1.5f, Align.Center, Align.Bottom);
                 }
 
                 if (PlayerScore.EmergencyDrainageElement.Visible)
@@ -510,7 +510,7 @@ namespace Paipa
                 {
                     if (Stars[i].Visible)
                     {
-                        Vector2 origin = new Vector2((float)StarTexture.Width * 0.5f, (float)StarTexture.Height * 0.5f);
+                        Vector2 origin = new Vector2(StarTexture.Width * 0.5f, StarTexture.Height * 0.5f);
                         Game.sprite.Draw(StarTexture, Stars[i].Position, StarRect, Stars[i].Color, Stars[i].Rotation, origin, Stars[i].Scale, SpriteEffects.None, 0f);
                     }
                 }

@@ -26,11 +26,11 @@ namespace Paipa
             settings.MaxEndVelocity = new Vector3(5, 5, 0.0f);
 
             // Start alpha 40 and end alpha 0 make each puff fade faintly to invisible.
-            settings.MinStartColor = new Color((byte)220, (byte)220, (byte)220, (byte)40);
-            settings.MaxStartColor = new Color((byte)220, (byte)220, (byte)220, (byte)40);
+            settings.MinStartColor = new Color(220, 220, 220, 40);
+            settings.MaxStartColor = new Color(220, 220, 220, 40);
 
-            settings.MinEndColor = new Color((byte)255, (byte)255, (byte)255, (byte)0);
-            settings.MaxEndColor = new Color((byte)255, (byte)255, (byte)255, (byte)0);
+            settings.MinEndColor = new Color(255, 255, 255, 0);
+            settings.MaxEndColor = new Color(255, 255, 255, 0);
 
             settings.Gravity = new Vector3(0f, 0f, 0.0f);
 
