@@ -413,9 +413,7 @@ namespace Paipa
 
         public void MoveDownPiece(Piece movePiece)
         {
-            int x = movePiece.rasterPosition.X;
             int y = movePiece.rasterPosition.Y;
-            movePiece.rasterPosition.X = x;
             // The raster position updates immediately, while the visual position animates toward
             // the target.
             movePiece.rasterPosition.Y = y - movePiece.iHowFar;
@@ -708,8 +706,7 @@ namespace Paipa
         }
         public Piece GetCurrentPiece(int whichBox)
         {
-            Piece p = GetPieceFromList(CurrentPosition.X, CurrentPosition.Y);
-            return p;
+            return GetPieceFromList(CurrentPosition.X, CurrentPosition.Y);
         }
 
         /// <summary>

@@ -630,8 +630,7 @@ namespace Paipa
         {
             // The world matrix is identity, so pos must already be in world space. The result has
             // X and Y in viewport pixels and Z as depth from 0 to 1.
-            pos = this.GraphicsDevice.Viewport.Project(pos, Renderer.CameraProjMat, Renderer.CameraViewMat, Matrix.Identity);
-            return pos;
+            return this.GraphicsDevice.Viewport.Project(pos, Renderer.CameraProjMat, Renderer.CameraViewMat, Matrix.Identity);
         }
 
         public Vector3 Get3DPosition(int posX, int posY)
@@ -659,16 +658,15 @@ namespace Paipa
             // To hit the xy plane we should create the XY plane
             Plane p = new Plane(0f, 0, 1.0f, 0);
 
-            Vector3 retVal = Vector3.Zero;
             float? intersectionResult = r.Intersects(p);
             if (intersectionResult.HasValue)
             {
-                return retVal = sourceInPx + direction * intersectionResult.Value;
+                return sourceInPx + direction * intersectionResult.Value;
             }
 
             // A miss returns Vector3.Zero, which callers cannot tell apart from a real hit at the
             // origin.
-            return retVal;
+            return Vector3.Zero;
         }
     }
 }

@@ -69,7 +69,6 @@ namespace Paipa{
             ButtonEvents = new Dictionary<Buttons, bool>();
 
             /// Gamepad control
-            prevGamepads = new GamePadState();
             // Seeds the previous state so a button already held at startup is not reported as a
             // fresh press on the first Update.
             prevGamepads = GamePad.GetState(PlayerIndex.One);
@@ -195,12 +194,11 @@ namespace Paipa{
 
         /// <summary>
         /// True only when both left stick axes are strictly below the dead zone and no DPad button
-        /// is down. keyState is read but does not affect the result.
+        /// is down.
         /// </summary>
         public static bool IsControlZeroed(PlayerIndex idx)
         {
 	        GamePadState gpState = GamePad.GetState(idx);
-	        KeyboardState keyState = Keyboard.GetState();
 
 	        if (System.Math.Abs(gpState.ThumbSticks.Left.Y) < DeadZone)
 	        {

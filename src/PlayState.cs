@@ -373,28 +373,23 @@ namespace Paipa
                         }
 
                         if (unlock) {
-                            // Score and color rise with tool difficulty: Lube 50, Hammer 60, Cloth
+                            // Score rises with tool difficulty: Lube 50, Hammer 60, Cloth
                             // 70, Wrench 80.
                             int addedScore = 50;
 
                             AnimationManager.SetVisible(ScoreDisplay.ToolAnimations[currentTool], false);
 
-                            Color ToolScoreColor = ColorManager.SecondaryColorB.Brighter;
                             switch (currentTool) {
                                 case ETools.Lube:
-                                    ToolScoreColor = ColorManager.SecondaryColorB.Brighter;
                                     addedScore = 50;
                                     break;
                                 case ETools.Hammer:
-                                    ToolScoreColor = ColorManager.SecondaryColorB.Bright;
                                     addedScore = 60;
                                     break;
                                 case ETools.Cloth:
-                                    ToolScoreColor = ColorManager.SecondaryColorB.Main;
                                     addedScore = 70;
                                     break;
                                 case ETools.Wrench:
-                                    ToolScoreColor = ColorManager.SecondaryColorB.Dark;
                                     addedScore = 80;
                                     break;
                             }

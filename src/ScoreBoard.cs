@@ -267,8 +267,7 @@ namespace Paipa
                 {
                     TimerManager.RestartTimer("boardmove");
                     EDirection direction = InputManager.GetDirection(Game.ControllingPlayer);
-                    EDirection dir = direction;
-                    switch (dir)
+                    switch (direction)
                     {
                         case EDirection.Up:
                             iListOffset--;

@@ -90,7 +90,7 @@ namespace Paipa
             ArrowTexture = Game.Content.Load<Texture2D>("Textures//arrow");
             // Both rectangles cover the whole texture. The digit source rectangle's Y and Height
             // are rewritten every draw to clip the rolling digits.
-            PlayerScore.ArrowRect = PlayerScore.ArrowRect = new Rectangle(0, 0, ArrowTexture.Width, ArrowTexture.Height);
+            PlayerScore.ArrowRect = new Rectangle(0, 0, ArrowTexture.Width, ArrowTexture.Height);
 
             ToolAnimations[ETools.Lube] = AnimationManager.AddAnimation(ScreenCenter.X, ScreenCenter.Y, "Lube", 22, 1.0f);
             ToolAnimations[ETools.Hammer] = AnimationManager.AddAnimation(ScreenCenter.X, ScreenCenter.Y, "Hammer", 13, 1.0f);

@@ -171,8 +171,6 @@ namespace Paipa
             if (underWater == true) {
                 // The clip plane must be given in clip space, hence the inverse transpose of the
                 // combined transform.
-                Matrix invertWorld = Matrix.Invert(Game.Water.mWorld);
-                invertWorld = Matrix.Transpose(invertWorld);
                 Matrix invertWVP = Matrix.Invert(Game.Water.mWorld * Renderer.ViewProjection);
                 invertWVP = Matrix.Transpose(invertWVP);
                 Vector4 vec = Vector4.Transform(waterPlaneL, invertWVP);

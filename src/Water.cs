@@ -120,8 +120,6 @@ namespace Paipa
             if (WaveMapOffset1.Y >= upperLimit || WaveMapOffset1.Y <= lowerLimit)
                 WaveMapOffset1.Y = 0;
 
-            var PlayerIndex = Game.ControllingPlayer;
-
             //find water level
             float normalizedWaterLevel = LevelManager.PlayerData.WaterLevel / 100.0f;
             float targetLevel = MinimumWaterLevel + 

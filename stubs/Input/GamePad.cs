@@ -32,9 +32,4 @@ namespace Microsoft.Xna.Framework.Input
             return true;
         }
     }
-
-    public static class Keyboard
-    {
-        public static KeyboardState GetState() { return new KeyboardState(); }
-    }
 }

@@ -63,8 +63,4 @@ namespace Microsoft.Xna.Framework.Input
         public bool IsButtonDown(Buttons button) { return button != 0 && (held & button) == button; }
         public bool IsButtonUp(Buttons button) { return (held & button) == 0; }
     }
-
-    public struct KeyboardState
-    {
-    }
 }
