@@ -970,7 +970,7 @@ namespace Paipa
                     neighbors[3].X = x;
                     neighbors[3].Y = y + 1;
 
-                    for (int i = 0; i < 4; ++i)
+                    for (int i = 0; i < neighbors.Length; ++i)
                     {
                         int xx = neighbors[i].X;
                         int yy = neighbors[i].Y;

@@ -201,20 +201,20 @@ namespace Paipa
         {
             // Fake entries are copied in from index 0 each time, so a board with few real scores
             // always shows the same sample names.
-            if (15 - ScoresCount > 0)
+            if (FakeScores.Length - ScoresCount > 0)
             {
                 int i;
 
                 // Assumes Scores can hold 15 entries and that ScoresCount never exceeds its
                 // length.
-                for (i = ScoresCount; i < 15; i++)
+                for (i = ScoresCount; i < FakeScores.Length; i++)
                 {
                     Scores[i] = new Highscore();
                     Scores[i].Gamer = FakeScores[i - ScoresCount].Gamer;
                     Scores[i].Score = FakeScores[i - ScoresCount].Score;
                     Scores[i].When = FakeScores[i - ScoresCount].When;
                 }
-                ScoresCount = 15;
+                ScoresCount = FakeScores.Length;
 
                 bool reorder;
                 // Bubble sort by score, descending, swapping field by field; equal scores keep
@@ -222,7 +222,7 @@ namespace Paipa
                 do
                 {
                     reorder = false;
-                    for (int j = 0; j < (14); j++)
+                    for (int j = 0; j < FakeScores.Length - 1; j++)
                     {
                         if (Scores[j].Score < Scores[j + 1].Score)
                         {
@@ -350,11 +350,11 @@ namespace Paipa
                         Color textCol = ColorManager.SecondaryColorB.Dark;
                         TextManager.DrawText(center_x + textPadding, center_y + j * iItemHeight + textPadding, textCol, (i + 1).ToString(), ETextSize.FontSize1, 1.0f, Align.Left, Align.Top);
                         TextManager.DrawText(center_x + 150 + textPadding, center_y + j * iItemHeight + textPadding, textCol, Scores[i].Gamer, ETextSize.FontSize1, 1.0f, Align.Left, Align.Top);
-                        TextManager.DrawText(center_x + 850 - textPadding, center_y + j * iItemHeight + textPadding, textCol, Scores[i].Score.ToString(), ETextSize.FontSize1, 1.0f, Align.Right, Align.Top);
-                        TextManager.DrawText(center_x + 850 - textPadding, center_y + j * iItemHeight + 30 + textPadding, textCol, Scores[i].When.ToShortDateString(), ETextSize.FontSize1, 1.0f, Align.Right, Align.Top);
+                        TextManager.DrawText(center_x + ItemRect.Width - textPadding, center_y + j * iItemHeight + textPadding, textCol, Scores[i].Score.ToString(), ETextSize.FontSize1, 1.0f, Align.Right, Align.Top);
+                        TextManager.DrawText(center_x + ItemRect.Width - textPadding, center_y + j * iItemHeight + 30 + textPadding, textCol, Scores[i].When.ToShortDateString(), ETextSize.FontSize1, 1.0f, Align.Right, Align.Top);
                         j++;
                     }
-                    Rectangle scrollbg = new Rectangle(center_x + 850 + padding, center_y, 20, j * iItemHeight);
+                    Rectangle scrollbg = new Rectangle(center_x + ItemRect.Width + padding, center_y, 20, j * iItemHeight);
                     Game.sprite.Draw(StateManager.TransitionTexture, scrollbg, col2);
 
                     // The thumb position is offset / (count - pageSize); with 15 scores at offset
@@ -362,7 +362,7 @@ namespace Paipa
                     // list exactly fills one page.
                     float percY = ScoresCount - iItemsPerPage;
                     percY = (percY == 0f) ? 0f : iListOffset / percY;
-                    Rectangle scrollitem = new Rectangle(center_x + 850 + padding, (int)(center_y + percY * (j * iItemHeight - 40)), 20, 40);
+                    Rectangle scrollitem = new Rectangle(center_x + ItemRect.Width + padding, (int)(center_y + percY * (j * iItemHeight - 40)), 20, 40);
                     Color col3 = col;
                     col3.A = 150;
                     Game.sprite.Draw(StateManager.TransitionTexture, scrollitem, col3);

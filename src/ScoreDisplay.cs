@@ -79,7 +79,7 @@ namespace Paipa
 
             // Digit textures are indexed by their own value, so PressureLevelNumbers[7] draws a 7.
             // All ten digits are taken to share the size of digit 0.
-            for (int c = 0; c < 10; c++)
+            for (int c = 0; c < PressureLevelNumbers.Length; c++)
             {
                 PressureLevelNumbers[c] = Game.Content.Load<Texture2D>("Textures//PressureLevel//pressureLevelNumber" + c);
             }
@@ -104,7 +104,7 @@ namespace Paipa
 
             StarTexture = Game.Content.Load<Texture2D>("Textures//star");
             StarRect = new Rectangle(0, 0, StarTexture.Width, StarTexture.Height);
-            for (int i = 0; i < 5; ++i)
+            for (int i = 0; i < Stars.Length; ++i)
             {
                 Stars[i] = new StarElement(1f, Vector2.Zero, Vector2.Zero, Color.White);
             }
@@ -153,7 +153,7 @@ namespace Paipa
         /// </summary>
         public static void StarBurst()
         {
-            for (int i = 0; i < 5; ++i)
+            for (int i = 0; i < Stars.Length; ++i)
             {
                 Stars[i].AnimationTime = 1f;
                 Stars[i].TotalAnimationTime = 1f + 3f * (float)Game.Rand.NextDouble();

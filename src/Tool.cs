@@ -51,8 +51,7 @@ namespace Paipa {
                         piece.tool.Alpha = 1f;
                         break;
                     case ETools.Wrench:
-                        // Loop bound matches the five element directions array.
-                        for (int i = 0; i < 5; i++) {
+                        for (int i = 0; i < directions.Length; i++) {
                             directions[i] = EDirection.None;
                         }
                         break;

@@ -89,7 +89,7 @@ namespace Paipa
             WaveDirections[3] = new Vector2(-1.0f, -0.5f);
             // Directions are normalized so wave speed and length in the shader do not depend on
             // the vector's magnitude.
-            for (int i = 0; i < 4; i++) WaveDirections[i].Normalize();
+            for (int i = 0; i < WaveDirections.Length; i++) WaveDirections[i].Normalize();
         }
 
         public void Update(GameTime gameTime)
