@@ -611,34 +611,34 @@ namespace Paipa
         }
         public void MoveSelectBox(int whichBox, EDirection direction)
         {
-            int curpos = CurrentPosition.X;
-            int curpos2 = CurrentPosition.Y;
+            int newX = CurrentPosition.X;
+            int newY = CurrentPosition.Y;
             //move box according to number
             if (direction == EDirection.Down)
             {
-                --curpos2;
-                if (curpos2 < 0)
-                    curpos2 = 0;
+                --newY;
+                if (newY < 0)
+                    newY = 0;
                 else
                     AudioManager.PlayCue("selectbox_move");
             }
 
             if (direction == EDirection.Up)
             {
-                ++curpos2;
+                ++newY;
                 // The selection is clamped to the board, and the move sound plays only when it
                 // actually moves.
-                if (curpos2 > RowPipes - 1)
-                    curpos2 = RowPipes - 1;
+                if (newY > RowPipes - 1)
+                    newY = RowPipes - 1;
                 else
                     AudioManager.PlayCue("selectbox_move");
             }
 
             if (direction == EDirection.Left)
             {
-                --curpos;
-                if (curpos < 0)
-                    curpos = 0;
+                --newX;
+                if (newX < 0)
+                    newX = 0;
                 else
                     AudioManager.PlayCue("selectbox_move");
             }
@@ -646,21 +646,21 @@ namespace Paipa
 
             if (direction == EDirection.Right)
             {
-                ++curpos;
-                if (curpos > ColPipes - 1)
-                    curpos = ColPipes - 1;
+                ++newX;
+                if (newX > ColPipes - 1)
+                    newX = ColPipes - 1;
                 else
                     AudioManager.PlayCue("selectbox_move");
             }
 
             // Only actual moves count toward the tutorial, not presses against an edge.
-            if (Tutorial.ShowTutorial && (curpos != CurrentPosition.X || curpos2 != CurrentPosition.Y))
+            if (Tutorial.ShowTutorial && (newX != CurrentPosition.X || newY != CurrentPosition.Y))
             {
                 Tutorial.SelectorMovements++;
             }
 
-            CurrentPosition.X = curpos;
-            CurrentPosition.Y = curpos2;
+            CurrentPosition.X = newX;
+            CurrentPosition.Y = newY;
         }
 
         public void RotateRightCurrentPiece(int whichBox)
@@ -693,11 +693,11 @@ namespace Paipa
         /// This is a linear search. It returns the first piece at that cell, or null if the cell is
         /// empty.
         /// </summary>
-        public Piece GetPieceFromList(int posA, int posB)
+        public Piece GetPieceFromList(int x, int y)
         {
             foreach (Piece p in pipes)
             {
-                if (p.rasterPosition.X == posA && p.rasterPosition.Y == posB)
+                if (p.rasterPosition.X == x && p.rasterPosition.Y == y)
                 {
                     return p;
                 }

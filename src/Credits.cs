@@ -219,20 +219,20 @@ namespace Paipa
             // The first line starts 350 pixels down, so the credits begin below the top of the
             // screen.
             int startOffset = 350;
-            int temp;
+            int lineAdvance;
 
             for (int i = 0; i < Items.Count; i++) {
-                temp = 0;
+                lineAdvance = 0;
                 // Each line moves down by the height of the line before it, or by 45 pixels if
                 // that line was empty.
                 if (i > 0) {
                     if (Items[i - 1].Length == 0) {
-                        temp = 45;
+                        lineAdvance = 45;
                     } else {
-                        temp = (int)TextManager.GetFont(ETextSize.FontSize1).MeasureString(Items[i - 1]).Y;
+                        lineAdvance = (int)TextManager.GetFont(ETextSize.FontSize1).MeasureString(Items[i - 1]).Y;
                     }
                 }
-                startOffset += temp;
+                startOffset += lineAdvance;
                 TextManager.DrawText(Renderer.BackBufferRectangle.Width / 2, startOffset - creditsOffsetY, ColorManager.PrimaryColor.Bright, Items[i], ETextSize.FontSize1, 1.0f, Align.Center, Align.Top);
             }
             // Measuring Items[Count - 1] means an empty Items list would throw here.

@@ -310,8 +310,8 @@ namespace Paipa
             {
                 for (int r = 0; r < dekoBoard.RowPipes; r++)
                 {
-                    int temp = Rand.Next(2);
-                    switch (temp)
+                    int pieceKind = Rand.Next(2);
+                    switch (pieceKind)
                     {
                         case 0:
                             dekoBoard.AddDekoPiece(EPipeType.Pipe, c, r, 0.0f, Vector3.Zero, true, 1);
@@ -643,17 +643,17 @@ namespace Paipa
             Matrix translationMatrix = Matrix.CreateTranslation(0, 0, 0);
 
             // Project them into view and projection space
-            Vector3 sourceInPx = GraphicsDevice.Viewport.Unproject(source, Renderer.CameraProjMat, Renderer.CameraViewMat, translationMatrix);
-            Vector3 destInPx = GraphicsDevice.Viewport.Unproject(destination, Renderer.CameraProjMat, Renderer.CameraViewMat, translationMatrix);
+            Vector3 sourceInWorld = GraphicsDevice.Viewport.Unproject(source, Renderer.CameraProjMat, Renderer.CameraViewMat, translationMatrix);
+            Vector3 destInWorld = GraphicsDevice.Viewport.Unproject(destination, Renderer.CameraProjMat, Renderer.CameraViewMat, translationMatrix);
 
             // Take the vector v from source to destination, normalize and 
             // then calculate the ray between source and destination
-            Vector3 direction = destInPx - sourceInPx;
+            Vector3 direction = destInWorld - sourceInWorld;
             // The direction is normalized so that the Intersects distance is in world units and
             // source + direction * t lands exactly on the plane.
             direction.Normalize();
 
-            Ray r = new Ray(sourceInPx, direction);
+            Ray r = new Ray(sourceInWorld, direction);
 
             // To hit the xy plane we should create the XY plane
             Plane p = new Plane(0f, 0, 1.0f, 0);
@@ -661,7 +661,7 @@ namespace Paipa
             float? intersectionResult = r.Intersects(p);
             if (intersectionResult.HasValue)
             {
-                return sourceInPx + direction * intersectionResult.Value;
+                return sourceInWorld + direction * intersectionResult.Value;
             }
 
             // A miss returns Vector3.Zero, which callers cannot tell apart from a real hit at the

@@ -25,7 +25,7 @@ namespace Paipa
         public static int WrenchAnimation = -1;
         public static int ClothAnimation = -1;
 
-        Vector2 instructionPpos = Vector2.Zero;
+        Vector2 instructionPos = Vector2.Zero;
         Vector2 textPos = Vector2.Zero;
 
         bool Closing = true;
@@ -92,14 +92,14 @@ namespace Paipa
                 instructions.Add(Game.Content.Load<Texture2D>("Textures\\instructions\\instructions" + i));
             }
 
-            instructionPpos.X = Game.graphics.PreferredBackBufferWidth / 2f;
+            instructionPos.X = Game.graphics.PreferredBackBufferWidth / 2f;
             // The popup sits 50 pixels below the screen center to leave room for the "How to Play"
             // title drawn at y = 100.
-            instructionPpos.Y = Game.graphics.PreferredBackBufferHeight / 2f + 50;
+            instructionPos.Y = Game.graphics.PreferredBackBufferHeight / 2f + 50;
 
             instructionRect = new Rectangle(0, 0, instructions[0].Width, instructions[0].Height);
-            textPos.X = instructionPpos.X;
-            textPos.Y = instructionPpos.Y;
+            textPos.X = instructionPos.X;
+            textPos.Y = instructionPos.Y;
 
             QueenVictoria = Game.Content.Load<Texture2D>("Textures\\victoria");
             QueenVictoriaRect = new Rectangle(0, 0, QueenVictoria.Width, QueenVictoria.Height);
@@ -279,28 +279,28 @@ namespace Paipa
                 // 0, so the last frame ends on a Scale of exactly 0 or 1.
                 InstructionsBgColor.A = InstructionsColor.A = (byte)(255 * Scale);
 
-                IntPosition ppos = new Paipa.IntPosition();
+                IntPosition demoPosition = new Paipa.IntPosition();
 
                 // From single player the demos stay at their full position; from other states they
                 // slide out from the screen center together with the scale.
                 if (FromState == EStates.Singleplayer)
                 {
-                    ppos.X = (int)(ScoreDisplay.ScreenCenter.X + (1.5f * ScoreDisplay.ScreenCenter.X - ScoreDisplay.ScreenCenter.X));
-                    ppos.Y = ScoreDisplay.ScreenCenter.Y;
+                    demoPosition.X = (int)(ScoreDisplay.ScreenCenter.X + (1.5f * ScoreDisplay.ScreenCenter.X - ScoreDisplay.ScreenCenter.X));
+                    demoPosition.Y = ScoreDisplay.ScreenCenter.Y;
                 }
                 else
                 {
-                    ppos.X = (int)(ScoreDisplay.ScreenCenter.X + (Scale * (1.5f * ScoreDisplay.ScreenCenter.X - ScoreDisplay.ScreenCenter.X)));
-                    ppos.Y = ScoreDisplay.ScreenCenter.Y;
+                    demoPosition.X = (int)(ScoreDisplay.ScreenCenter.X + (Scale * (1.5f * ScoreDisplay.ScreenCenter.X - ScoreDisplay.ScreenCenter.X)));
+                    demoPosition.Y = ScoreDisplay.ScreenCenter.Y;
                 }
 
-                AnimationManager.SetPosition(LubeAnimation, ppos);
+                AnimationManager.SetPosition(LubeAnimation, demoPosition);
                 AnimationManager.GetAnimation(LubeAnimation).Color.A = (byte)(255 * Scale);
-                AnimationManager.SetPosition(HammerAnimation, ppos);
+                AnimationManager.SetPosition(HammerAnimation, demoPosition);
                 AnimationManager.GetAnimation(HammerAnimation).Color.A = (byte)(255 * Scale);
-                AnimationManager.SetPosition(WrenchAnimation, ppos);
+                AnimationManager.SetPosition(WrenchAnimation, demoPosition);
                 AnimationManager.GetAnimation(WrenchAnimation).Color.A = (byte)(255 * Scale);
-                AnimationManager.SetPosition(ClothAnimation, ppos);
+                AnimationManager.SetPosition(ClothAnimation, demoPosition);
                 AnimationManager.GetAnimation(ClothAnimation).Color.A = (byte)(255 * Scale);
 
                 // End of an animation: after a close the page changes, after an open the page's
@@ -309,7 +309,7 @@ namespace Paipa
                 {
                     if (Closing)
                     {
-                        int temp = currentScreen;
+                        int previousScreen = currentScreen;
                         currentScreen += MoveDirection;
 
                         // Page index wraps at both ends, so Left on page 0 goes to the last page
@@ -319,7 +319,7 @@ namespace Paipa
 
                         // Demos restart only when the page really changed; a close for exit with
                         // MoveDirection 0 leaves them as they are.
-                        if (temp != currentScreen)
+                        if (previousScreen != currentScreen)
                         {
                             AnimationManager.StopAll();
                             if (currentScreen == Tutorial.USING_THE_OIL_CAN)
@@ -397,38 +397,38 @@ namespace Paipa
         {
             TextManager.DrawText(ScoreDisplay.ScreenCenter.X, 100, ColorManager.PrimaryColor.Bright, "How to Play", ETextSize.FontSize4, 1f, Align.Center, Align.Middle);
 
-            // Offsetting by half the scaled size keeps the popup centered on instructionPpos while
+            // Offsetting by half the scaled size keeps the popup centered on instructionPos while
             // it grows or shrinks.
-            Game.sprite.Draw(Renderer.BigPopup, instructionPpos - .5f * new Vector2(bkgRect.Width, bkgRect.Height) * Scale, bkgRect, InstructionsBgColor, 0f, Vector2.Zero, Scale, SpriteEffects.None, 0f);
+            Game.sprite.Draw(Renderer.BigPopup, instructionPos - .5f * new Vector2(bkgRect.Width, bkgRect.Height) * Scale, bkgRect, InstructionsBgColor, 0f, Vector2.Zero, Scale, SpriteEffects.None, 0f);
 
             if (currentScreen == Tutorial.HUD_DESCRIPTION)
             {
                 // The HUD page is drawn 1.2 times larger and takes its source rectangle from the
                 // popup background rather than from the page texture.
-                Game.sprite.Draw(instructions[currentScreen], instructionPpos + new Vector2(-instructionRect.Width / 2, -instructionRect.Height / 2 + 20) * Scale * 1.2f, bkgRect, InstructionsColor, 0f, Vector2.Zero, Scale * 1.2f, SpriteEffects.None, 0f);
+                Game.sprite.Draw(instructions[currentScreen], instructionPos + new Vector2(-instructionRect.Width / 2, -instructionRect.Height / 2 + 20) * Scale * 1.2f, bkgRect, InstructionsColor, 0f, Vector2.Zero, Scale * 1.2f, SpriteEffects.None, 0f);
             }
             else if (currentScreen == Tutorial.STORY_AND_MOTIVATION)
             {
                 // Two-column pages put the text 400 pixels left of center and the picture to its
                 // right.
-                Game.sprite.Draw(instructions[currentScreen], instructionPpos + new Vector2(-400, -instructionRect.Height / 2) * Scale, instructionRect, InstructionsColor, 0f, Vector2.Zero, Scale, SpriteEffects.None, 0f);
-                Game.sprite.Draw(QueenVictoria, instructionPpos + new Vector2(100, -QueenVictoria.Height / 2) * Scale, QueenVictoriaRect, InstructionsColor, 0f, Vector2.Zero, Scale, SpriteEffects.None, 0f);
+                Game.sprite.Draw(instructions[currentScreen], instructionPos + new Vector2(-400, -instructionRect.Height / 2) * Scale, instructionRect, InstructionsColor, 0f, Vector2.Zero, Scale, SpriteEffects.None, 0f);
+                Game.sprite.Draw(QueenVictoria, instructionPos + new Vector2(100, -QueenVictoria.Height / 2) * Scale, QueenVictoriaRect, InstructionsColor, 0f, Vector2.Zero, Scale, SpriteEffects.None, 0f);
             }
             else if (currentScreen == Tutorial.COMBO_GAMEPLAY)
             {
-                Game.sprite.Draw(instructions[currentScreen], instructionPpos + new Vector2(-400, -instructionRect.Height / 2) * Scale, instructionRect, InstructionsColor, 0f, Vector2.Zero, Scale, SpriteEffects.None, 0f);
+                Game.sprite.Draw(instructions[currentScreen], instructionPos + new Vector2(-400, -instructionRect.Height / 2) * Scale, instructionRect, InstructionsColor, 0f, Vector2.Zero, Scale, SpriteEffects.None, 0f);
                 // The example picture keeps its own colors and takes only the fading alpha from
                 // InstructionsColor.
-                Game.sprite.Draw(ComboExample, instructionPpos + new Vector2(30, -ComboExampleRect.Height / 2) * Scale, ComboExampleRect, new Color(Color.White, InstructionsColor.A), 0f, Vector2.Zero, Scale, SpriteEffects.None, 0f);
+                Game.sprite.Draw(ComboExample, instructionPos + new Vector2(30, -ComboExampleRect.Height / 2) * Scale, ComboExampleRect, new Color(Color.White, InstructionsColor.A), 0f, Vector2.Zero, Scale, SpriteEffects.None, 0f);
             }
             else if (currentScreen == Tutorial.RECURSIVE_GAMEPLAY)
             {
-                Game.sprite.Draw(instructions[currentScreen], instructionPpos + new Vector2(-400, -instructionRect.Height / 2) * Scale, instructionRect, InstructionsColor, 0f, Vector2.Zero, Scale, SpriteEffects.None, 0f);
-                Game.sprite.Draw(RecursiveExample, instructionPpos + new Vector2(30, -RecursiveExampleRect.Height / 2) * Scale, RecursiveExampleRect, new Color(Color.White, InstructionsColor.A), 0f, Vector2.Zero, Scale, SpriteEffects.None, 0f);
+                Game.sprite.Draw(instructions[currentScreen], instructionPos + new Vector2(-400, -instructionRect.Height / 2) * Scale, instructionRect, InstructionsColor, 0f, Vector2.Zero, Scale, SpriteEffects.None, 0f);
+                Game.sprite.Draw(RecursiveExample, instructionPos + new Vector2(30, -RecursiveExampleRect.Height / 2) * Scale, RecursiveExampleRect, new Color(Color.White, InstructionsColor.A), 0f, Vector2.Zero, Scale, SpriteEffects.None, 0f);
             }
             else
             {
-                Game.sprite.Draw(instructions[currentScreen], instructionPpos - .5f * new Vector2(instructionRect.Width, instructionRect.Height + 50) * Scale, instructionRect, InstructionsColor, 0f, Vector2.Zero, Scale, SpriteEffects.None, 0f);
+                Game.sprite.Draw(instructions[currentScreen], instructionPos - .5f * new Vector2(instructionRect.Width, instructionRect.Height + 50) * Scale, instructionRect, InstructionsColor, 0f, Vector2.Zero, Scale, SpriteEffects.None, 0f);
 
                 if (currentScreen == Tutorial.SELECTOR_MOVING_AND_ROTATING)
                 {
@@ -436,8 +436,8 @@ namespace Paipa
                     
                     // Button icons are drawn at 40 percent size over the page text, at offsets
                     // tied to that page's layout.
-                    Game.sprite.Draw(Renderer.AButton, instructionPpos + new Vector2(-60 , 0) * Scale, controllerRect, Color.White, 0f, Vector2.Zero, 0.4f * Scale, SpriteEffects.None, 0f);
-                    Game.sprite.Draw(Renderer.XButton, instructionPpos + new Vector2(-127, 60) * Scale, controllerRect, Color.White, 0f, Vector2.Zero, 0.4f * Scale, SpriteEffects.None, 0f);
+                    Game.sprite.Draw(Renderer.AButton, instructionPos + new Vector2(-60 , 0) * Scale, controllerRect, Color.White, 0f, Vector2.Zero, 0.4f * Scale, SpriteEffects.None, 0f);
+                    Game.sprite.Draw(Renderer.XButton, instructionPos + new Vector2(-127, 60) * Scale, controllerRect, Color.White, 0f, Vector2.Zero, 0.4f * Scale, SpriteEffects.None, 0f);
                
                 }
 
@@ -445,7 +445,7 @@ namespace Paipa
 
             if ((FromState != EStates.Singleplayer && !Tutorial.GameIsRunning) || FromState == EStates.GameMenu)
             {
-                Vector2 pos = new Vector2(instructionPpos.X, instructionPpos.Y + 210 * Scale);
+                Vector2 pos = new Vector2(instructionPos.X, instructionPos.Y + 210 * Scale);
                 // Page counter, 1-based, e.g. "<< 3 / 13 >>"; shown only in the states where
                 // paging is allowed.
                 TextManager.DrawText(pos.X, pos.Y, ColorManager.PrimaryColor.Bright, "<< " + (currentScreen + 1) + " / " + instructions.Count + " >>", ETextSize.FontSize1, Scale, Align.Center, Align.Middle);

@@ -22,11 +22,11 @@ namespace Paipa
         {
         }
 
-        public IntPosition(int posA, int posB, int posC)
+        public IntPosition(int x, int y, int z)
         {
-            X = posA;
-            Y = posB;
-            Z = posC;
+            X = x;
+            Y = y;
+            Z = z;
         }
     }
 }

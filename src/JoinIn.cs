@@ -86,7 +86,7 @@ namespace Paipa
             Tutorial.GameStarted = true;
         }
 
-        public void StartCountdown(string _string)
+        public void StartCountdown(string countdownText)
         {
             // Each digit grows from scale 0 to 1 over 0.3 seconds, then fades out over another 0.3
             // seconds. FadeTime starts at 0 so the fade stage waits until the scale stage has
@@ -103,7 +103,7 @@ namespace Paipa
 
             CountdownElements.Color.A = 255;
 
-            CountdownElements.DisplayText = _string;
+            CountdownElements.DisplayText = countdownText;
 
             CountdownElements.Visible = true;
 

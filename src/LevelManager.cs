@@ -117,13 +117,13 @@ namespace Paipa {
 
         public static void ComputeScore(List<Piece> row) {
             uint points = 0;
-            int worsenFactor = 0;
+            int waterToDrain = 0;
 
             foreach (Piece p in row) {
                 points += p.Points;
                 // Each piece adds its points divided by 100 to the water drained, e.g. three 500
                 // point pieces drain 15.
-                worsenFactor += (int)p.Points / 100;
+                waterToDrain += (int)p.Points / 100;
             }
 
             ComputeMultiplier(row.Count);
@@ -134,7 +134,7 @@ namespace Paipa {
                 // size.
                 PlayerData.WaterLevelToDecrease = 30;
             } else {
-                PlayerData.WaterLevelToDecrease = worsenFactor;
+                PlayerData.WaterLevelToDecrease = waterToDrain;
             }
 
             // We leveled up!
@@ -180,13 +180,13 @@ namespace Paipa {
 
             }
 
-            int alarmThreeshold = 80;
+            int alarmThreshold = 80;
 
             // water level very high --> alert
-            if (PlayerData.WaterLevel > alarmThreeshold) {
+            if (PlayerData.WaterLevel > alarmThreshold) {
                 // Pulse time falls linearly from 1.0 at level 80 to 0.5 at level 100, e.g. level
                 // 90 gives 0.75.
-                Renderer.TotalPulseTime = 1.0f - 0.5f * (PlayerData.WaterLevel - alarmThreeshold) / (100 - alarmThreeshold);
+                Renderer.TotalPulseTime = 1.0f - 0.5f * (PlayerData.WaterLevel - alarmThreshold) / (100 - alarmThreshold);
                 if (!Renderer.AlarmActive) Renderer.AlarmActive = true;
             } else {
                 Renderer.AlarmTurnOff = true;

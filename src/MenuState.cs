@@ -29,7 +29,7 @@ namespace Paipa
         public Rectangle ContinueButtonRect = new Rectangle();
         public Rectangle SelectButtonRect = new Rectangle();
 
-        public int animatedPpadding;
+        public int animatedPadding;
         public bool AllowInput = true;
 
         public EPopupType PopupType = EPopupType.Big;

@@ -290,11 +290,11 @@ namespace Paipa
             Game.sprite.Draw(bar, dest, source, items[1].Color);
             Game.sprite.Draw( bg_bar, AmbientBarPositionBkg, sRect, ColorManager.PrimaryColor.Dark );
 
-            var textureChecked = (Tutorial.ShowTutorial) ? checkedTexture : uncheckedTexture;
-            Game.sprite.Draw(textureChecked, TutorialCheckboxPosition, checkBoxRect, ColorManager.PrimaryColor.Brighter);
+            var tutorialCheckboxTexture = (Tutorial.ShowTutorial) ? checkedTexture : uncheckedTexture;
+            Game.sprite.Draw(tutorialCheckboxTexture, TutorialCheckboxPosition, checkBoxRect, ColorManager.PrimaryColor.Brighter);
 
-            var vibrationChecked = (InputManager.UseVibration) ? checkedTexture : uncheckedTexture;
-            Game.sprite.Draw(vibrationChecked, VibrationCheckboxPosition, checkBoxRect, ColorManager.PrimaryColor.Brighter);
+            var vibrationCheckboxTexture = (InputManager.UseVibration) ? checkedTexture : uncheckedTexture;
+            Game.sprite.Draw(vibrationCheckboxTexture, VibrationCheckboxPosition, checkBoxRect, ColorManager.PrimaryColor.Brighter);
 
             base.Draw2D( gameTime );
         }

@@ -22,7 +22,7 @@ namespace Paipa
         public Vector2 TargetPosition = Vector2.Zero;
         public float TotalMoveTime = 0.5f;
 
-        private Vector2 TextSize = Vector2.Zero;
+        private Vector2 HalfTextSize = Vector2.Zero;
 
         /// <summary>
         /// Popups worth more than 100 points use the secondary colour. Scale starts at StartScale,
@@ -36,7 +36,7 @@ namespace Paipa
                 this.Color = ColorManager.SecondaryColorA.Bright;
             }
             // Half the measured text size, used later to keep the scaled text centred on its path.
-            this.TextSize = TextManager.h4Font.MeasureString(Points.ToString()) * 0.5F;
+            this.HalfTextSize = TextManager.h4Font.MeasureString(Points.ToString()) * 0.5F;
             this.ScaleTime = 1;
             this.Scale = this.StartScale;
 
@@ -68,7 +68,7 @@ namespace Paipa
                 Position = StartPosition + ((TargetPosition - StartPosition) * (1 - MoveTime));
                 // Offset by half the text size at the current scale so the text centre follows the
                 // path.
-                Position -= TextSize * Scale;
+                Position -= HalfTextSize * Scale;
                 // Alpha fades with the remaining move fraction, reaching 0 on arrival.
                 this.Color.A = (byte)(255 * MoveTime);
                 if (MoveTime <= 0)

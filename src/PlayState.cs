@@ -153,9 +153,9 @@ namespace Paipa
                         if (p != null) {
                             if (p.tool.currentTool != ETools.None) {
                                 if (!p.ToBeRemoved) {
-                                    Vector3 t = Game.GetScreenPosition(p.Position);
-                                    toolRect.X = (int)t.X - 25;
-                                    toolRect.Y = (int)t.Y - 25;
+                                    Vector3 screenPosition = Game.GetScreenPosition(p.Position);
+                                    toolRect.X = (int)screenPosition.X - 25;
+                                    toolRect.Y = (int)screenPosition.Y - 25;
                                     // Alpha maps tool progress 1..0 to opacity 255..75, so an icon
                                     // never fully vanishes before its piece is unlocked.
                                     tCol.A = (byte)(p.tool.Alpha * 180.0f + 75.0f);
@@ -191,16 +191,16 @@ namespace Paipa
                     AnimationManager.SetVisible(ScoreDisplay.ToolAnimations[Boards[idx].LastTool], false);
                 Boards[idx].LastTool = p.tool.currentTool;
                 if (p.tool.currentTool != ETools.None) {
-                    int d = ScoreDisplay.ToolAnimations[p.tool.currentTool];
+                    int animationIndex = ScoreDisplay.ToolAnimations[p.tool.currentTool];
                     // The help animation goes to the screen half away from the cursor: the lower
                     // half when the cursor is in the top rows, the upper half otherwise.
                     if (Boards[idx].CurrentPosition.Y < Boards[idx].RowPipes / 2) {
-                        AnimationManager.SetPosition(d, new IntPosition(ScoreDisplay.ScreenCenter.X, ScoreDisplay.ScreenCenter.Y / 2, 0));
+                        AnimationManager.SetPosition(animationIndex, new IntPosition(ScoreDisplay.ScreenCenter.X, ScoreDisplay.ScreenCenter.Y / 2, 0));
                     } else {
-                        AnimationManager.SetPosition(d, new IntPosition(ScoreDisplay.ScreenCenter.X, 3 * ScoreDisplay.ScreenCenter.Y / 2, 0));
+                        AnimationManager.SetPosition(animationIndex, new IntPosition(ScoreDisplay.ScreenCenter.X, 3 * ScoreDisplay.ScreenCenter.Y / 2, 0));
                     }
 
-                    AnimationManager.PlayAnimation(d);
+                    AnimationManager.PlayAnimation(animationIndex);
 
                     // In trial mode the hint is shown, but the gesture is never evaluated, so
                     // locked pieces cannot be freed.

@@ -14,7 +14,7 @@ namespace Paipa
         public float NumberTime;
         public float TotalNumberTime = 0.75f;
 
-        public string String;
+        public string NumberText;
         public bool Visible = true;
         public Microsoft.Xna.Framework.Graphics.Color Color = Microsoft.Xna.Framework.Graphics.Color.White;
         public Vector2 StartPosition = Vector2.Zero;
@@ -66,7 +66,7 @@ namespace Paipa
             {
                 Number = TargetNumber;
             }
-            String = Number.ToString();
+            NumberText = Number.ToString();
         }
     }
 

@@ -325,27 +325,27 @@ namespace Paipa
                     int first = Math.Max(0, iListOffset);
                     int last = Math.Min(iListOffset + iItemsPerPage, ScoresCount);
 
-                    Color col = ColorManager.PrimaryColor.Bright;
-                    Color col2 = ColorManager.PrimaryColor.Brighter;
+                    Color evenRowColor = ColorManager.PrimaryColor.Bright;
+                    Color oddRowColor = ColorManager.PrimaryColor.Brighter;
                     int alpha = 100;
-                    col2.A = (byte)alpha;
-                    col.A = (byte)alpha;
+                    oddRowColor.A = (byte)alpha;
+                    evenRowColor.A = (byte)alpha;
                     int padding = 2;
                     int textPadding = 4;
                     int j = 0;
                     for (int i = first; i < last; i++)
                     {
-                        Color ncol = (i % 2 == 0) ? col : col2;
+                        Color rowColor = (i % 2 == 0) ? evenRowColor : oddRowColor;
 
                         // The player's newly added entry is highlighted in the secondary colour.
                         if (Scores[i].Gamer == NewEntryName && NewEntryPoints == Scores[i].Score && When == Scores[i].When)
                         {
-                            ncol = ColorManager.SecondaryColorA.Brighter;
+                            rowColor = ColorManager.SecondaryColorA.Brighter;
                         }
 
                         ItemRect.X = center_x;
                         ItemRect.Y = center_y + j * iItemHeight;
-                        Game.sprite.Draw(StateManager.TransitionTexture, ItemRect, ncol);
+                        Game.sprite.Draw(StateManager.TransitionTexture, ItemRect, rowColor);
 
                         Color textCol = ColorManager.SecondaryColorB.Dark;
                         TextManager.DrawText(center_x + textPadding, center_y + j * iItemHeight + textPadding, textCol, (i + 1).ToString(), ETextSize.FontSize1, 1.0f, Align.Left, Align.Top);
@@ -355,7 +355,7 @@ namespace Paipa
                         j++;
                     }
                     Rectangle scrollbg = new Rectangle(center_x + ItemRect.Width + padding, center_y, 20, j * iItemHeight);
-                    Game.sprite.Draw(StateManager.TransitionTexture, scrollbg, col2);
+                    Game.sprite.Draw(StateManager.TransitionTexture, scrollbg, oddRowColor);
 
                     // The thumb position is offset / (count - pageSize); with 15 scores at offset
                     // 9 it sits at the bottom. The zero check avoids dividing by zero when the
@@ -363,9 +363,9 @@ namespace Paipa
                     float percY = ScoresCount - iItemsPerPage;
                     percY = (percY == 0f) ? 0f : iListOffset / percY;
                     Rectangle scrollitem = new Rectangle(center_x + ItemRect.Width + padding, (int)(center_y + percY * (j * iItemHeight - 40)), 20, 40);
-                    Color col3 = col;
-                    col3.A = 150;
-                    Game.sprite.Draw(StateManager.TransitionTexture, scrollitem, col3);
+                    Color scrollThumbColor = evenRowColor;
+                    scrollThumbColor.A = 150;
+                    Game.sprite.Draw(StateManager.TransitionTexture, scrollitem, scrollThumbColor);
                 }
             }
         }

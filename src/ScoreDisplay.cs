@@ -256,7 +256,7 @@ namespace Paipa
 
                 // Remembers the count before removal, so the banking animation can tell that the
                 // last piece display has just finished.
-                int conditionalCount = PlayerScore.PiecePoints.Count;
+                int piecePointsBefore = PlayerScore.PiecePoints.Count;
                 // Removing entry i shifts the next entry into slot i. That entry is skipped this
                 // frame and is updated on the next one.
                 for (int i = 0; i < PlayerScore.PiecePoints.Count; ++i)
@@ -270,7 +270,7 @@ namespace Paipa
 
                 // The last piece display has arrived. Row points and the animated multiplier now
                 // slide up to the total over TotalNumberTime seconds.
-                if (conditionalCount > 0 && PlayerScore.PiecePoints.Count == 0)
+                if (piecePointsBefore > 0 && PlayerScore.PiecePoints.Count == 0)
                 {
                     PlayerScore.RowPointsElement.NumberTime = 1;
                     PlayerScore.RowPointsElement.StartPosition = PlayerScore.RowPointsElement.Position;
@@ -493,10 +493,10 @@ namespace Paipa
 
                 if (PlayerScore.RowPointsElement.Visible)
                 {
-                    TextManager.DrawText(PlayerScore.RowPointsElement.Position.X, PlayerScore.RowPointsElement.Position.Y, PlayerScore.RowPointsElement.Color, PlayerScore.RowPointsElement.String, ETextSize.FontSize2, scale, Align.Left, Align.Middle);
+                    TextManager.DrawText(PlayerScore.RowPointsElement.Position.X, PlayerScore.RowPointsElement.Position.Y, PlayerScore.RowPointsElement.Color, PlayerScore.RowPointsElement.NumberText, ETextSize.FontSize2, scale, Align.Left, Align.Middle);
                 }
 
-                TextManager.DrawText(PlayerScore.TotalPointsElement.Position.X, PlayerScore.TotalPointsElement.Position.Y, ColorManager.PrimaryColor.Bright, PlayerScore.TotalPointsElement.String, ETextSize.FontSize4, scale, Align.Left, Align.Middle);
+                TextManager.DrawText(PlayerScore.TotalPointsElement.Position.X, PlayerScore.TotalPointsElement.Position.Y, ColorManager.PrimaryColor.Bright, PlayerScore.TotalPointsElement.NumberText, ETextSize.FontSize4, scale, Align.Left, Align.Middle);
 
                 for (int i = 0; i < PlayerScore.PiecePoints.Count; ++i)
                 {

@@ -87,7 +87,7 @@ namespace Paipa {
             if (ShowTutorial && StateManager.GetCurrentState() == EStates.Singleplayer) {
                 // Remembers the page at entry; the help overlay opens only when some trigger
                 // changed it this frame.
-                int help = CurrentPage;
+                int pageAtStart = CurrentPage;
 
                 // Triggers are checked in order, so if several fire in one frame the last one
                 // checked becomes the shown page while all are marked as seen.
@@ -158,7 +158,7 @@ namespace Paipa {
                     CurrentPage = RECURSIVE_GAMEPLAY;
                 }
 
-                if (help != CurrentPage)
+                if (pageAtStart != CurrentPage)
                     StateManager.OverlayState(EStates.Singleplayer, EStates.HelpMenu);
             }
         }
